@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The jobs of the game driven through the player's commands, each on a fresh engine and save folder.</summary>
+public class JobTests : IDisposable
+{
+    readonly string saves = Directory.CreateTempSubdirectory().FullName;
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public JobTests()
+    {
+        Console.SetOut(output);
+        Player.Launch(saves);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Directory.Delete(saves, true);
+    }
+
+    static GameManager Game => GameManager.instance;
+
+    /// <summary>Runs the commands and returns what they printed.</summary>
+    string Play(params string[] commands)
+    {
+        output.GetStringBuilder().Clear();
+        foreach (var command in commands)
+            Player.Execute(command);
+        return output.ToString();
+    }
+
+    static T Live<T>(string name) where T : Component => GameObject.Find(name)?.GetComponent<T>();
+
+    [Fact]
+    public void StartBootsEveryManagerAndWritesTheFirstLaunchSave()
+    {
+        foreach (var type in new[] { typeof(GameManager), typeof(SaveManager), typeof(SoundManager), typeof(GoogleServiceManager), typeof(UtilityManager), typeof(AdmobManager), typeof(ServerManager) })
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType(type));
+        Assert.Equal(GameManager.GameState.MainMenu, Game.gameState);
+        Assert.Contains("Analytics: Home", output.ToString());
+        Assert.True(SoundManager.instance.MenuAS.isPlaying);
+        using (var save = ES2Reader.Create("saved0"))
+        {
+            Assert.Equal(Enumerable.Repeat(8000f, 18), save.ReadArray<float>("BestScore"));
+            Assert.Equal(new[] { 1 }.Concat(new int[17]), save.ReadArray<int>("UnlockedLevels"));
+        }
+        Assert.Equal(0, ES2.Load<int>("NbGamePlayed"));
+        Assert.Equal(new int[18], ES2.LoadList<int>("LevelStars"));
+
+        Player.Launch(saves, "Game");
+        Assert.Equal(GameManager.GameState.Game, Game.gameState);
+    }
+}
