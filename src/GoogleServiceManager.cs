@@ -60,9 +60,28 @@ public class GoogleServiceManager : MonoBehaviour
 
 		Debug.Log ("Initialisation Game Service");
 
-		// AutoConnect starts true and nothing shown here loads it from storage, so each launch
-		// tries to sign in.
+		GooglePlayConnection.ActionPlayerConnected += OnPlayerConnected;
+		GooglePlayConnection.ActionPlayerDisconnected += OnPlayerDisconnected;
+
+		// AutoConnect starts true; the choice saved by SetAutoConnection replaces it, so a launch
+		// signs in unless the player turned that off.
+		if (ES2.Exists ("AutoConnect"))
+			AutoConnect = ES2.Load<bool> ("AutoConnect");
+
+		OnLevelWasLoaded ();
 		CheckAutoConnect ();
+	}
+
+	void OnLevelWasLoaded ()
+	{
+		GameObject toggle = GameObject.Find ("ToggleAutoConnect");
+		ToggleAutoConnect = toggle != null ? toggle.GetComponent<Toggle> () : null;
+		ConnectBtns = new List<GameObject> (GameObject.FindGameObjectsWithTag ("ConnectBt"));
+		DisconnectBtns = new List<GameObject> (GameObject.FindGameObjectsWithTag ("DisconnectBt"));
+
+		bool connected = GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED;
+		ActivateConnectBtns (!connected);
+		ActivateDisconnectBtns (connected);
 	}
 
 	void Update ()
@@ -99,11 +118,15 @@ public class GoogleServiceManager : MonoBehaviour
 	private void OnPlayerDisconnected ()
 	{
 		Debug.Log ("Player Disconnected");
+		ActivateConnectBtns (true);
+		ActivateDisconnectBtns (false);
 	}
 
 	private void OnPlayerConnected ()
 	{
 		Debug.Log ("Player Connected");
+		ActivateConnectBtns (false);
+		ActivateDisconnectBtns (true);
 
 		GooglePlayerTemplate player = GooglePlayManager.instance.player;
 		Debug.Log ("ID: " + player.playerId);

@@ -57,4 +57,32 @@ public class JobTests : IDisposable
         Player.Launch(saves, "Game");
         Assert.Equal(GameManager.GameState.Game, Game.gameState);
     }
+
+    [Fact]
+    public void GooglePlaySignsInAtLaunchSwapsTheButtonsAndTakesScoresOnlyWhenSignedIn()
+    {
+        Assert.Contains("Player Connected", output.ToString());
+        Assert.Contains("Leaderboards loaded", output.ToString());
+        Assert.Null(GameObject.Find("ConnectBt"));
+        Assert.NotNull(GameObject.Find("DisconnectBt"));
+        Assert.Contains("Leaderboard leaderboard_high_score_2: 12345", Play("GameManager.CurrentLevel 2", "GameManager.SaveBestScore 12.345"));
+
+        Assert.Contains("Player Disconnected", Play("GoogleServiceManager.Disconnect"));
+        Assert.NotNull(GameObject.Find("ConnectBt"));
+        Assert.Null(GameObject.Find("DisconnectBt"));
+        Assert.DoesNotContain("Leaderboard leaderboard", Play("GameManager.SaveBestScore 10"));
+    }
+
+    [Fact]
+    public void TurningAutoSignInOffHoldsAcrossARestart()
+    {
+        Play("GoogleServiceManager.SetAutoConnection false");
+        Player.Launch(saves);
+        Assert.DoesNotContain("Player Connected", output.ToString());
+        Assert.Equal(GPConnectionState.STATE_DISCONNECTED, GooglePlayConnection.state);
+
+        Play("GoogleServiceManager.SetAutoConnection true");
+        Player.Launch(saves);
+        Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.state);
+    }
 }
