@@ -206,7 +206,7 @@ public static class Player
             next = 2;
             if (target == null)
             {
-                Console.WriteLine("No active " + path[0] + (path.Length > 2 ? " with a " + path[1] : ""));
+                Console.WriteLine(!found ? "No active " + path[0] : path.Length < 3 ? "Give Name.Type.Member" : "No " + path[1] + " on " + path[0]);
                 return;
             }
         }

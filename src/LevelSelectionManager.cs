@@ -200,6 +200,14 @@ public class LevelSelectionManager : MonoBehaviour
             listTransformStars.Clear();
             listTransformStarsOK.Clear();
 
+            foreach (Transform child in t)
+            {
+                if (child.name == "Star")
+                    listTransformStars.Add(child);
+                else if (child.name == "StarOK")
+                    listTransformStarsOK.Add(child);
+            }
+
             if (i < GameManager.instance.UnlockedLevels.Length && GameManager.instance.UnlockedLevels[i] == 0)
             {
                 //This item is a locked level.
@@ -238,11 +246,8 @@ public class LevelSelectionManager : MonoBehaviour
                 buttonImage.sprite = savedButtonImage.sprite;
             }
 
-            if (i != (itemCount - 1))
-            {
-                itemPrefabClone.transform.SetParent(gameObject.transform, false);
-                itemsList.Add(itemPrefabClone);
-            }
+            itemPrefabClone.transform.SetParent(gameObject.transform, false);
+            itemsList.Add(itemPrefabClone);
             
 
         }

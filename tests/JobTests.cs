@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -84,5 +85,24 @@ public class JobTests : IDisposable
         Play("GoogleServiceManager.SetAutoConnection true");
         Player.Launch(saves);
         Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.state);
+    }
+
+    [Fact]
+    public void LevelGridMakesEveryLevelWithItsStarsAndLock()
+    {
+        Play("GameManager.CurrentLevel 1", "GameManager.UnlockNextLevel", "GameManager.UnlockLevelStars 2",
+            "LevelSelectionManager.InitLevelSelection", "LevelSelectionManager.InitLevelSelection");
+        var grid = GameObject.Find("LevelGrid").transform.Cast<Transform>().ToList();
+        Assert.Equal(Enumerable.Range(0, 18).Select(i => "level" + i), grid.Select(item => item.name));
+        Assert.Equal("18", grid[17].FindChild("LevelTitle").GetComponent<Text>().text);
+        Assert.Equal(2, grid[0].Cast<Transform>().Count(star => star.name == "StarOK" && star.gameObject.activeSelf));
+        Assert.True(grid[1].GetComponent<Button>().interactable);
+        Assert.False(grid[17].GetComponent<Button>().interactable);
+        Assert.Equal("lockImage", grid[17].GetComponent<Image>().sprite.name);
+
+        Assert.Contains("level5 is not interactable", Play("click level5"));
+        Play("click level1");
+        Assert.Equal(2, Game.CurrentLevel);
+        Assert.Equal(GameManager.GameState.ControlMenu, Game.gameState);
     }
 }
