@@ -337,7 +337,7 @@ namespace UnityEngine
 
         public Vector3 localPosition;
 
-        public Transform parent { get => up; set => SetParent(value); }
+        public Transform parent => up;
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {

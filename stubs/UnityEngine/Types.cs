@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public enum TextureFormat { RGB24 }
 
-    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum TextAnchor { MiddleCenter }
 
     public static class Application
     {
@@ -207,7 +207,7 @@ namespace UnityEngine
 
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left, right;
     }
 
     [AttributeUsage(AttributeTargets.Field)]
