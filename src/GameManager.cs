@@ -198,6 +198,8 @@ public class GameManager : MonoBehaviour
 		} else if (ctrl == "Tilt") {
 			instance.Controles = ControlMode.Tilt;
 		}
+		// The game launches after the fade below, so SetLevelAndLaunchGame's timer must not launch it again.
+		CancelInvoke ("LaunchGame");
 
 		// Fades every animated canvas out; only the last fade launches the game, so it starts
 		// once, after the fade ends.
@@ -216,7 +218,7 @@ public class GameManager : MonoBehaviour
 	{								
 		instance.CurrentLevel = levelId;
 		ChangeGameState ("ControlMenu");
-		// LaunchGame also runs after 8 seconds even if no control is chosen.
+		// LaunchGame runs after 8 seconds if no control is chosen before; SetControlMode cancels it.
 		Invoke ("LaunchGame", 8f);
 	}
 

@@ -124,7 +124,7 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraintCount = NbColumnForGridVertical;
 
             totalWidth = (parentWidth + spaceBetween.x) * NbColumnForGridVertical;
-            totalHeight = (itemCount / NbColumnForGridVertical) * (parentHeight + spaceBetween.y);
+            totalHeight = ((itemCount + NbColumnForGridVertical - 1) / NbColumnForGridVertical) * (parentHeight + spaceBetween.y);
 
 
             rtGridTransform.offsetMin = new Vector2(-totalWidth, -totalHeight / 2);
@@ -139,7 +139,7 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraintCount = NbRowForGridHorizontal;
             glg.childAlignment = TextAnchor.MiddleCenter;
 
-            totalWidth = (((parentWidth + spaceBetween.x) + glg.padding.left + glg.padding.right) * (itemCount / NbRowForGridHorizontal));
+            totalWidth = (((parentWidth + spaceBetween.x) + glg.padding.left + glg.padding.right) * ((itemCount + NbRowForGridHorizontal - 1) / NbRowForGridHorizontal));
             totalHeight = NbRowForGridHorizontal * (parentHeight + spaceBetween.y);
             rtGridTransform.offsetMin = new Vector2(-totalWidth, -totalHeight / 2);
             rtGridTransform.offsetMax = new Vector2(0, totalHeight / 2);

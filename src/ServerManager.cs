@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 
 public class ServerManager : MonoBehaviour {
@@ -111,7 +112,7 @@ public class ServerManager : MonoBehaviour {
 	IEnumerator GetDistantConfig () {
 		WWW www = new WWW(ServerPath+GameID);
 	    yield return www ;        
-        if (www.error == null) {
+        if (www.error == null && www.text.Split(new string[] {"###"}, StringSplitOptions.None).Length >= 8) {
 			hasNetwork = true;
             Debug.Log("J'ai récupérer les data serveur");
             string dow=www.text;
@@ -131,7 +132,7 @@ public class ServerManager : MonoBehaviour {
 			AutoPromoPicture = arr[2];
 			CurrentAdNetwork = arr[3];
 			ModeAgressif = arr[4];
-            Delayvar = float.Parse(arr[5]);
+            Delayvar = float.Parse(arr[5], CultureInfo.InvariantCulture);
             Frequence = int.Parse(arr[6]);
 
             if (arr[7] == "0")

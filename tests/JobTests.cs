@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -111,6 +112,15 @@ public class JobTests : IDisposable
         Play("click level1");
         Assert.Equal(2, Game.CurrentLevel);
         Assert.Equal(GameManager.GameState.ControlMenu, Game.gameState);
+
+        // A partly filled last row or column still counts in the grid's size.
+        var levels = GameObject.Find("LevelGrid").GetComponent<LevelSelectionManager>();
+        levels.CellSize = new Vector2(100, 100);
+        levels.padding = new RectOffset();
+        Play("LevelSelectionManager.disposition GRID_VERTICAL", "LevelSelectionManager.NbColumnForGridVertical 4", "LevelSelectionManager.InitLevelSelection");
+        Assert.Equal(-250, levels.GetComponent<RectTransform>().offsetMin.y);
+        Play("LevelSelectionManager.disposition GRID_HORIZONTAL", "LevelSelectionManager.NbRowForGridHorizontal 4", "LevelSelectionManager.InitLevelSelection");
+        Assert.Equal(-500, levels.GetComponent<RectTransform>().offsetMin.x);
     }
 
     [Fact]
@@ -157,6 +167,7 @@ public class JobTests : IDisposable
         Assert.Equal(GameManager.ControlMode.Tilt, Game.Controles);
         Play("wait 3");
         Assert.Null(GameObject.Find("BlackPanel"));
+        Assert.DoesNotContain("Void", Play("wait 4"));
 
         Player.Launch(saves);
         Play("GameManager.SetLevelAndLaunchGame 1", "wait 10");
@@ -309,6 +320,7 @@ public class JobTests : IDisposable
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
         try
         {
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
             Player.Launch(saves);
             Assert.Equal(("market://details?id=x", "other", "1", 0.5f, 5, false),
                 (ServerManager.AutoPromoMarketUrl, ServerManager.CurrentAdNetwork, ServerManager.ModeAgressif, ServerManager.Delayvar, ServerManager.Frequence, ServerManager.HomeAd));
@@ -322,6 +334,7 @@ public class JobTests : IDisposable
         finally
         {
             HttpClient.DefaultProxy = proxy;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             server.Stop();
             answering.Wait();
         }

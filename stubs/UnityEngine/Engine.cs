@@ -128,6 +128,9 @@ namespace UnityEngine
         internal static void Later(MonoBehaviour owner, string method, float seconds) =>
             delayed.Add(new Delayed { owner = owner, method = method, left = seconds });
 
+        internal static void Cancel(MonoBehaviour owner, string method) =>
+            delayed.RemoveAll(call => call.owner == owner && call.method == method);
+
         /// <summary>Runs a coroutine up to its first yield, as the engine does, then once a frame.</summary>
         internal static void Start(MonoBehaviour owner, IEnumerator body)
         {
@@ -324,6 +327,8 @@ namespace UnityEngine
         internal bool started;
 
         public void Invoke(string method, float time) => Engine.Later(this, method, time);
+
+        public void CancelInvoke(string method) => Engine.Cancel(this, method);
 
         public void StartCoroutine(string method) => Engine.Start(this, (IEnumerator)Engine.Call(this, method));
 
