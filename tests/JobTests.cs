@@ -317,6 +317,7 @@ public class JobTests : IDisposable
             catch (SocketException) { }
         });
         var proxy = HttpClient.DefaultProxy;
+        var culture = CultureInfo.CurrentCulture;
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
         try
         {
@@ -334,7 +335,7 @@ public class JobTests : IDisposable
         finally
         {
             HttpClient.DefaultProxy = proxy;
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            CultureInfo.CurrentCulture = culture;
             server.Stop();
             answering.Wait();
         }
