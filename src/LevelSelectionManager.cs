@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -73,11 +72,10 @@ public class LevelSelectionManager : MonoBehaviour
         Transform parentObj = transform.parent;
 
         ScrollRect scrollrect = parentObj.GetComponent<ScrollRect>();
-        RectTransform rtItem = itemPrefab.GetComponent<RectTransform>();
 
         RectTransform rtGridTransform = gameObject.GetComponent<RectTransform>();
-        float parentWidth = CellSize.x;
-        float parentHeight = CellSize.y;
+        float cellWidth = CellSize.x;
+        float cellHeight = CellSize.y;
         float totalWidth = 0f;
         float totalHeight = 0f;
 
@@ -95,7 +93,7 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraint = GridLayoutGroup.Constraint.FixedRowCount;
             glg.constraintCount = 1;
 
-            totalWidth = (parentWidth + spaceBetween.x) * itemCount;
+            totalWidth = (cellWidth + spaceBetween.x) * itemCount;
 
             rtGridTransform.offsetMin = new Vector2(-totalWidth / 2, rtGridTransform.offsetMin.y);
             rtGridTransform.offsetMax = new Vector2(totalWidth / 2, rtGridTransform.offsetMax.y);
@@ -108,8 +106,8 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
             glg.constraintCount = 1;
 
-            totalWidth = (parentWidth + spaceBetween.x);
-            totalHeight = itemCount * (parentHeight + spaceBetween.y);
+            totalWidth = (cellWidth + spaceBetween.x);
+            totalHeight = itemCount * (cellHeight + spaceBetween.y);
 
             rtGridTransform.offsetMin = new Vector2(-totalWidth, -totalHeight / 2);
             rtGridTransform.offsetMax = new Vector2(0, totalHeight / 2);
@@ -123,8 +121,8 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
             glg.constraintCount = NbColumnForGridVertical;
 
-            totalWidth = (parentWidth + spaceBetween.x) * NbColumnForGridVertical;
-            totalHeight = ((itemCount + NbColumnForGridVertical - 1) / NbColumnForGridVertical) * (parentHeight + spaceBetween.y);
+            totalWidth = (cellWidth + spaceBetween.x) * NbColumnForGridVertical;
+            totalHeight = ((itemCount + NbColumnForGridVertical - 1) / NbColumnForGridVertical) * (cellHeight + spaceBetween.y);
 
 
             rtGridTransform.offsetMin = new Vector2(-totalWidth, -totalHeight / 2);
@@ -139,8 +137,8 @@ public class LevelSelectionManager : MonoBehaviour
             glg.constraintCount = NbRowForGridHorizontal;
             glg.childAlignment = TextAnchor.MiddleCenter;
 
-            totalWidth = (((parentWidth + spaceBetween.x) + glg.padding.left + glg.padding.right) * ((itemCount + NbRowForGridHorizontal - 1) / NbRowForGridHorizontal));
-            totalHeight = NbRowForGridHorizontal * (parentHeight + spaceBetween.y);
+            totalWidth = (((cellWidth + spaceBetween.x) + glg.padding.left + glg.padding.right) * ((itemCount + NbRowForGridHorizontal - 1) / NbRowForGridHorizontal));
+            totalHeight = NbRowForGridHorizontal * (cellHeight + spaceBetween.y);
             rtGridTransform.offsetMin = new Vector2(-totalWidth, -totalHeight / 2);
             rtGridTransform.offsetMax = new Vector2(0, totalHeight / 2);
         }
@@ -180,10 +178,7 @@ public class LevelSelectionManager : MonoBehaviour
             button.onClick.AddListener(() => { LaunchLevel(levelId); });
 
 
-            StringBuilder levelImage = new StringBuilder("lockImage");
-
-      
-            Texture2D texture = Resources.Load(levelImage.ToString()) as Texture2D;
+            Texture2D texture = Resources.Load("lockImage") as Texture2D;
             if (texture != null)
             {
                 lockButtonImage = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
