@@ -152,13 +152,9 @@ public class LevelSelectionManager : MonoBehaviour
 
     private void CreateItems()
     {
-        List<Transform> listTransformStars;
+        List<Transform> listTransformStars = new List<Transform>();
 
-        listTransformStars = new List<Transform>();
-
-        List<Transform> listTransformStarsOK;
-
-        listTransformStarsOK = new List<Transform>();
+        List<Transform> listTransformStarsOK = new List<Transform>();
 
 
         for (int i = 0; i < itemCount; i++)
