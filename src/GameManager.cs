@@ -405,10 +405,8 @@ public class GameManager : MonoBehaviour
 				return;
 			}
 
-			long lScore = 0;			
-
 			// Convert.ToInt64 rounds to the nearest integer instead of truncating.
-			lScore = Convert.ToInt64 (score);
+			long lScore = Convert.ToInt64 (score);
 
 			GooglePlayManager.instance.SubmitScore (leaderboardId, lScore);
 		}
@@ -427,9 +425,7 @@ public class GameManager : MonoBehaviour
 
 	public void RateGame ()
 	{
-		string url = string.Empty;
-
-		url = instance.AndroidGameUrl;
+		string url = instance.AndroidGameUrl;
 
 		if (url != string.Empty)
 			Application.OpenURL (url);
