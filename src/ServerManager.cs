@@ -115,9 +115,7 @@ public class ServerManager : MonoBehaviour {
         if (www.error == null && www.text.Split(new string[] {"###"}, StringSplitOptions.None).Length >= 8) {
 			hasNetwork = true;
             Debug.Log("J'ai récupérer les data serveur");
-            string dow=www.text;
-			 
-            string[] arr = dow.Split(new string[] {"###"},StringSplitOptions.None);
+            string[] arr = www.text.Split(new string[] {"###"},StringSplitOptions.None);
            
 			string debuglog = string.Empty;
 			
